@@ -483,7 +483,7 @@ namespace Studio.LicenseControl
         public string LoadLicense(string strPath,string strCode)
         {
             string caneta = DashFunc.ReadLicense(strPath);
-            if (caneta != "-2")
+            if (caneta != "-2" & caneta != "-1")
             {
                 string retVal=Validate(strCode,caneta,"L",strPath);
                 return retVal;

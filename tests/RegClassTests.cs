@@ -47,6 +47,7 @@ namespace Studio.LicenseControl.Tests
             Directory.CreateDirectory(folder);
             try
             {
+                Assert.Equal("-1", reg.LoadLicense(folder, code));
                 Assert.Equal("0", reg.Validate(code, key, "S", folder));
                 Assert.Equal(key, File.ReadAllText(Path.Combine(folder, "StudioLicense.lic")).Trim());
                 Assert.Equal(Mac + "," + App, reg.LoadLicense(folder, code));
