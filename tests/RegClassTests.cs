@@ -11,11 +11,6 @@ namespace Studio.LicenseControl.Tests
         const string App = "0A1B2C3D";
         readonly RegClass reg = new RegClass();
 
-        static string NewFolder()
-        {
-            return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        }
-
         [Fact]
         public void SiteCodeReadsBackAsMacAndApp()
         {
@@ -41,7 +36,7 @@ namespace Studio.LicenseControl.Tests
         [Fact]
         public void SiteValidationWritesTheKeyAndLoadLicenseReadsItBack()
         {
-            string folder = NewFolder();
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             string code = reg.CreateSiteCode(Mac, App);
             string key = reg.CreateSiteKey(Mac, App);
             Directory.CreateDirectory(folder);
