@@ -38,8 +38,7 @@ namespace Studio.LicenseControl.Functions
         {
             string ascValues = "";
             int i;
-            byte[] asciiBytes = new byte[System.Text.Encoding.ASCII.GetByteCount(decValue.ToString())];
-            asciiBytes = Encoding.ASCII.GetBytes(decValue.ToString());
+            byte[] asciiBytes = Encoding.ASCII.GetBytes(decValue);
             for (i = 0; i < quantity; i++)
             {
                 ascValues += asciiBytes[i];
