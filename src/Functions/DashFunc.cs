@@ -49,9 +49,7 @@ namespace Studio.LicenseControl.Functions
         public static string AscToHex(string ascValue, int fields)
         {
             int i,j;
-            string hex = ascValue;
-            int t = int.Parse(hex);
-            hex = t.ToString("x");
+            string hex = int.Parse(ascValue).ToString("x");
             j=hex.Length;
             if (j < fields)
             {
